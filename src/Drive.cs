@@ -1,6 +1,5 @@
 using System;
 using System.Management;
-using Cydemex.CydemexPS.Server.Configuration.Diagnostics;
 using log4net;
 
 namespace Plugin.EvteTor

@@ -1,6 +1,5 @@
 using System;
 using System.Management;
-using Cydemex.CydemexPS.Server.Binding;
 
 namespace Plugin.EvteTor
 {

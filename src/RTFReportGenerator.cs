@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Aspose.Words.Lists;
 using Cydemex.CydemexPS.Server.DbCore;
-using Cydemex.CydemexPS.Server.Configuration;
 using System.Drawing;
 using System.Web;
 using System;

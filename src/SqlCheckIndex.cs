@@ -6,9 +6,6 @@ using System.Text;
 using log4net;
 using System.Reflection;
 using Cydemex.CydemexPS.Server.DbCore;
-using Cydemex.CydemexPS.Server.Configuration;
-using Cydemex.CydemexPS.Tools;
-using Cydemex.CydemexPS.Server.Configuration.Files;
 
 namespace Plugin.EvteTor
 {
