@@ -9,3 +9,24 @@ namespace Plugin.EvteTor
     /// <param name="args"></param>
     public delegate void ProgressUpdateEventHandler(object sender, ProgressUpdateEventArgs args);
 }
+
+namespace Plugin.EvteTor
+{
+    /// <summary>
+    /// Texten för det steg som inläsningen börjar med.
+    /// </summary>
+    public class ProgressUpdateEventArgs : EventArgs
+    {
+        private string text;
+
+        public ProgressUpdateEventArgs(string text)
+        {
+            this.text = text;
+        }
+
+        public string Text
+        {
+            get { return this.text; }
+        }
+    }
+}
