@@ -8,10 +8,7 @@ namespace Plugin.EvteTor
     /// <param name="sender"></param>
     /// <param name="args"></param>
     public delegate void ProgressUpdateEventHandler(object sender, ProgressUpdateEventArgs args);
-}
 
-namespace Plugin.EvteTor
-{
     /// <summary>
     /// Texten för det steg som inläsningen börjar med.
     /// </summary>
