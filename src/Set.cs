@@ -77,16 +77,22 @@ namespace Plugin.EvteTor
 
         public int Cardinality
         {
-            get { return this.members.Length; }
+            get
+            {
+                int cardinality = 0;
+                for (int i = 0; i < members.Count; i++)
+                    if (members[i]) cardinality++;
+                return cardinality;
+            }
         }
 
         public override bool Equals(object obj)
         {
-            return this == (Set<TEnum>)obj;
+            return this == (obj as Set<TEnum>);
         }
         public override int GetHashCode()
         {
-            return this.members.GetHashCode();
+            return this.ToString().GetHashCode();
         }
 
         public override string ToString()

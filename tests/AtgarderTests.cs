@@ -55,7 +55,10 @@ namespace Plugin.EvteTor.Tests
             Assert.Equal("[ProcentSparr]", (set & other).ToString());
             Assert.Equal("[ProcentSparr,IngenPrinter,TimeoutVarning]", (set | other).ToString());
             Assert.Equal("[ProcentSparr,IngenPrinter]", set.ToString());
-            Assert.True(set == new Set<EnumAtgarder>().Add(EnumAtgarder.ProcentSparr).Add(EnumAtgarder.IngenPrinter));
+            Set<EnumAtgarder> same = new Set<EnumAtgarder>().Add(EnumAtgarder.ProcentSparr).Add(EnumAtgarder.IngenPrinter);
+            Assert.True(set == same);
+            Assert.Contains(same, new HashSet<Set<EnumAtgarder>> { set });
+            Assert.Equal(2, set.Cardinality);
             Assert.True(set != other);
             Assert.Equal("[ProcentSparr]", set.Intersect(other).ToString());
             Assert.Equal("[ProcentSparr,TimeoutVarning]", set.Add(other).ToString());
