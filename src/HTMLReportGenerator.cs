@@ -288,7 +288,7 @@ namespace Plugin.EvteTor
                             isVisible = ((BrowsableAttribute)attrs[0]).Browsable;
 
                         if (isVisible)
-                            settingsSorted.Add(displayName, property.GetValue(objectTable, null).ToString());
+                            settingsSorted.Add(displayName, Convert.ToString(property.GetValue(objectTable, null)));
                     }
                 }
 
@@ -727,7 +727,7 @@ namespace Plugin.EvteTor
             {
                 byte[] binaryData = new Byte[strem.Length];
                 strem.Read(binaryData, 0, (int)strem.Length);
-                using (FileStream fileStram = new FileStream(outputFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read))
+                using (FileStream fileStram = new FileStream(outputFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
                 {
                     fileStram.Write(binaryData, 0, binaryData.Length);
                     fileStram.Flush();
