@@ -276,8 +276,8 @@ namespace Plugin.EvteTor
                     DataRowView[] rows = result.DefaultView.FindRows(indexInfo.TableName);
                     if (rows.GetLength(0) == 0)
                     {
-                        indexInfo.NeedsRebuild = true;
-                        return true;
+                        indexInfo.NeedsRebuild = false;
+                        return false;
                     }
 
                     for (int x = 0; x < rows.GetLength(0); x++)
@@ -292,8 +292,9 @@ namespace Plugin.EvteTor
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    log.Error("Fel vid kontroll av index för tabellen [" + indexInfo.TableName + "].", ex);
                     indexInfo.NeedsRebuild = false;
                     return false;
                 }
@@ -316,7 +317,7 @@ namespace Plugin.EvteTor
                     query.AppendLine("WHERE avg_fragmentation_in_percent > 0 AND index_id > 0");
                     query.AppendLine(") work");
                     query.AppendLine("INNER JOIN sys.objects so  ON so.object_id = work.objectid ");
-                    query.AppendLine("INNER JOIN sys.indexes si  ON so.object_id = si.object_id ");
+                    query.AppendLine("INNER JOIN sys.indexes si  ON so.object_id = si.object_id AND si.index_id = work.indexid ");
                     query.AppendLine("ORDER BY so.name");
 
 

@@ -31,8 +31,8 @@ namespace Plugin.EvteTor.Tests
             Assert.True(database.Restores[0].Replace);
             Assert.Contains(new KeyValuePair<string, string>("trunc. log on chkpt.", "On"), database.DbParams);
             Assert.Contains(new KeyValuePair<string, string>("network packet size (B)", "4096"), database.ServerParams);
-            // LICENS is below the fragmentation limit, PERSONAL above it, NYTABELL has no index statistics.
-            Assert.Equal(new[] { false, true, true }, database.IndexInformation.ConvertAll(i => i.NeedsRebuild));
+            // LICENS is below the fragmentation limit, PERSONAL above it, NYTABELL has no fragmented index.
+            Assert.Equal(new[] { false, true, false }, database.IndexInformation.ConvertAll(i => i.NeedsRebuild));
             Assert.Equal("PK_PERSONAL", database.IndexInformation[1].IndexName);
             Assert.True(database.NeedsReIndex);
             Assert.Equal("LICENS", evteTor.SqlInfos[0].Rows[0]["Name"]);
