@@ -122,19 +122,18 @@ namespace Plugin.EvteTor
             _restores = new List<SqlRestoreItem>();
             if (this.EvteTor.Alias.HasSelection)
             {
-                try
+                // varje steg för sig, så att ett fel inte hoppar över resten
+                foreach (Action load in new Action[] { GetServerVersion, LoadBackupInformation, LoadRestoreInformation,
+                    GetDbParams, GetServerParams, GetDatabaseSize, GetCheckIndexInformation })
                 {
-                    GetServerVersion();
-                    LoadBackupInformation();
-                    LoadRestoreInformation();
-                    GetDbParams();
-                    GetServerParams();
-                    GetDatabaseSize();
-                    GetCheckIndexInformation();
-                }
-                catch (Exception ex)
-                {
-                    log.Warn("Fel vid laddning av databasinformation.", ex);
+                    try
+                    {
+                        load();
+                    }
+                    catch (Exception ex)
+                    {
+                        log.Warn("Fel vid laddning av databasinformation.", ex);
+                    }
                 }
             }
         }
