@@ -59,8 +59,11 @@ namespace Plugin.EvteTor
             LoadFrameworks();
             LoadDriversODBC();
 
-            RegistryKey cydemexKey = Registry.LocalMachine.OpenSubKey(CydemexKey);
-            string rootDir = cydemexKey == null ? null : Convert.ToString(cydemexKey.GetValue(CydemexRootValue));
+            string rootDir;
+            using (RegistryKey cydemexKey = Registry.LocalMachine.OpenSubKey(CydemexKey))
+            {
+                rootDir = cydemexKey == null ? null : cydemexKey.GetValue(CydemexRootValue) as string;
+            }
             this.cydemexPSProgramFiles = ReadProgramFiles(rootDir, "CydemexPS");
             this.cydemexEntreProgramFiles = ReadProgramFiles(rootDir, "Entre");
             this.cydemexPSServicesProgramFiles = ReadProgramFiles(rootDir, "CydemexPS Services");
@@ -226,19 +229,24 @@ namespace Plugin.EvteTor
         /// </summary>
         private void LoadFrameworks()
         {
-            RegistryKey ndp = Registry.LocalMachine.OpenSubKey(FrameworkKey);
-            if (ndp == null)
+            using (RegistryKey ndp = Registry.LocalMachine.OpenSubKey(FrameworkKey))
             {
-                return;
-            }
-            foreach (string versionKey in ndp.GetSubKeyNames())
-            {
-                if (versionKey.StartsWith("v"))
+                if (ndp == null)
                 {
-                    NETFramework framework = new NETFramework();
-                    framework.Name = versionKey;
-                    framework.Version = Convert.ToString(ndp.OpenSubKey(versionKey).GetValue("Version"));
-                    this.frameworks.Add(framework);
+                    return;
+                }
+                foreach (string versionKey in ndp.GetSubKeyNames())
+                {
+                    if (versionKey.StartsWith("v"))
+                    {
+                        NETFramework framework = new NETFramework();
+                        framework.Name = versionKey;
+                        using (RegistryKey version = ndp.OpenSubKey(versionKey))
+                        {
+                            framework.Version = Convert.ToString(version.GetValue("Version"));
+                        }
+                        this.frameworks.Add(framework);
+                    }
                 }
             }
         }
@@ -248,18 +256,23 @@ namespace Plugin.EvteTor
         /// </summary>
         private void LoadDriversODBC()
         {
-            RegistryKey drivers = Registry.LocalMachine.OpenSubKey(OdbcDriversKey);
-            if (drivers == null)
+            using (RegistryKey drivers = Registry.LocalMachine.OpenSubKey(OdbcDriversKey))
             {
-                return;
-            }
-            foreach (string driverName in drivers.GetValueNames())
-            {
-                RegistryKey driver = Registry.LocalMachine.OpenSubKey(OdbcInstKey + @"\" + driverName);
-                string driverFile = driver == null ? null : Convert.ToString(driver.GetValue("Driver"));
-                if (File.Exists(driverFile))
+                if (drivers == null)
                 {
-                    this.driversODBC.Add(ReadExecutableFile(driverFile));
+                    return;
+                }
+                foreach (string driverName in drivers.GetValueNames())
+                {
+                    string driverFile;
+                    using (RegistryKey driver = Registry.LocalMachine.OpenSubKey(OdbcInstKey + @"\" + driverName))
+                    {
+                        driverFile = driver == null ? null : Convert.ToString(driver.GetValue("Driver"));
+                    }
+                    if (File.Exists(driverFile))
+                    {
+                        this.driversODBC.Add(ReadExecutableFile(driverFile));
+                    }
                 }
             }
         }
