@@ -16,17 +16,17 @@ namespace Plugin.EvteTor
     /// </summary>
     public class HTMLReportGenerator
     {
-        private EvteTor du;
+        private EvteTor evteTor;
 
         public HTMLReportGenerator(EvteTor evteTor)
         {
-            this.du = evteTor;
+            this.evteTor = evteTor;
         }
 
         public EvteTor EvteTor
         {
-            get { return this.du; }
-            set { this.du = value; }
+            get { return this.evteTor; }
+            set { this.evteTor = value; }
         }
 
         public List<string> GenerateReport(string fileName)
@@ -723,15 +723,15 @@ namespace Plugin.EvteTor
         {
             fileName = "Plugin.EvteTor." + fileName;
             Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-            using (Stream strem = assembly.GetManifestResourceStream(fileName))
+            using (Stream stream = assembly.GetManifestResourceStream(fileName))
             {
-                byte[] binaryData = new Byte[strem.Length];
-                strem.Read(binaryData, 0, (int)strem.Length);
-                using (FileStream fileStram = new FileStream(outputFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+                byte[] binaryData = new Byte[stream.Length];
+                stream.Read(binaryData, 0, (int)stream.Length);
+                using (FileStream fileStream = new FileStream(outputFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
                 {
-                    fileStram.Write(binaryData, 0, binaryData.Length);
-                    fileStram.Flush();
-                    fileStram.Close();
+                    fileStream.Write(binaryData, 0, binaryData.Length);
+                    fileStream.Flush();
+                    fileStream.Close();
                 }
             }
         }
