@@ -12,9 +12,9 @@ namespace Plugin.EvteTor
     {
 
         #region Fields (8) 
-        private string name;
-        private string type;
         private string driveName;
+        private string type;
+        private string name;
         private string serial;
         private string fileSystem;
         private string totalsize;
@@ -32,8 +32,8 @@ namespace Plugin.EvteTor
         [System.ComponentModel.DisplayName("Enhet")]
         public string DriveName
         {
-            get { return this.name; }
-            set { this.name = value; }
+            get { return this.driveName; }
+            set { this.driveName = value; }
         }
 
 
@@ -52,8 +52,8 @@ namespace Plugin.EvteTor
         [System.ComponentModel.DisplayName("Namn")]
         public string Name
         {
-            get { return driveName; }
-            set { driveName = value; }
+            get { return name; }
+            set { name = value; }
         }
 
         [System.ComponentModel.Category("Enheter")]
