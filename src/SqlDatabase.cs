@@ -155,8 +155,8 @@ namespace Plugin.EvteTor
         /// </summary>
         private void GetCheckIndexInformation()
         {
-            SqlCheckIndex internalSqlDatabase = new SqlCheckIndex(this.EvteTor);
-            _IndexInformation = internalSqlDatabase.GetIndexInformation();
+            SqlCheckIndex sqlCheckIndex = new SqlCheckIndex(this.EvteTor);
+            _IndexInformation = sqlCheckIndex.GetIndexInformation();
 
             _NeedsReIndex = false;
             foreach (SqlIndexInfo item in _IndexInformation)
@@ -196,7 +196,7 @@ namespace Plugin.EvteTor
                 strSQL.AppendFormat("         SELECT @db_used=SUM(reserved)*8/1024.0 FROM sysindexes where indid in (0,1,255){0}", Environment.NewLine);
                 strSQL.AppendFormat("         SELECT @db_size as MaxSize, @db_used as Used, @db_size-@db_used as Free, convert(decimal(15,2),@db_used/@db_size*100.0) as Percent_used, @KanVaxa as KanVaxa{0}", Environment.NewLine);
                 strSQL.AppendFormat("       ");
-                ReadRowDelegate rd = new ReadRowDelegate(s07_GetDatabaseSize);
+                ReadRowDelegate rd = new ReadRowDelegate(LoadDatabaseSize);
                 using (DbCoreConnection dbCon = this.EvteTor.Alias.GetDbCoreConnection())
                 {
                     dbCon.ExecuteReader(strSQL.ToString(), rd, false);
@@ -244,11 +244,9 @@ namespace Plugin.EvteTor
         private void GetServerParams()
         {
             _ServerParams = new List<KeyValuePair<string, string>>();
-            StringBuilder strSQL = new StringBuilder(12);
-            strSQL.AppendFormat("sp_configure");
             using (DbCoreConnection dbCon = this.EvteTor.Alias.GetDbCoreConnection())
             {
-                dbCon.ExecuteReader(strSQL.ToString(), LoadServerKeyValue, false);
+                dbCon.ExecuteReader("sp_configure", LoadServerKeyValue, false);
             }
         }
         #endregion
@@ -407,7 +405,7 @@ namespace Plugin.EvteTor
         /// <summary>
         /// Läser in informationen.
         /// </summary>
-        private void s07_GetDatabaseSize(IDataReader reader)
+        private void LoadDatabaseSize(IDataReader reader)
         {
             _DefinedSize = reader["MaxSize"].ToString() + " Mb";
             _UsedSize = reader["Used"].ToString() + " Mb";
