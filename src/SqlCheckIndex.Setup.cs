@@ -16,7 +16,7 @@ namespace Plugin.EvteTor
                 case Version.SQL90:
                 case Version.SQL100:
                 case Version.SQL110:
-                    handler = new SqlCheckIndex2008Handler(dbCoreConn);
+                    handler = new SqlCheckIndexHandler2005(dbCoreConn);
                     break;
                 default:
                     handler = null;

@@ -63,12 +63,12 @@ namespace Plugin.EvteTor
                 List<string> tables = new List<string>();
 
                 // Hämtar de tabeller som ska kollas.
-                ReadRowDelegate handler = delegate(IDataReader reader)
+                ReadRowDelegate readTable = delegate(IDataReader reader)
                 {
                     tables.Add(reader.GetString(reader.GetOrdinal("TABLE_NAME")));
                 };
 
-                dbCoreConn.ExecuteReader(tablesQuery(), handler, false);
+                dbCoreConn.ExecuteReader(tablesQuery(), readTable, false);
 
                 SetupHandler();
                 SqlCheckIndexHandlerDelegate checkHandler = GetCheckIndexDelegate();
@@ -105,12 +105,12 @@ namespace Plugin.EvteTor
         /// utvärderar fragmenterings nivån på tabellen.
         /// 
         /// </summary>
-        /// <param name="p"></param>
+        /// <param name="tableName"></param>
         /// <returns></returns>
-        private SqlIndexInfo checkIndex(string p)
+        private SqlIndexInfo checkIndex(string tableName)
         {
             SqlIndexInfo result = new SqlIndexInfo();
-            result.TableName = p;
+            result.TableName = tableName;
             handler.IsTableFragmented(result);
 
             return result;
@@ -165,7 +165,7 @@ namespace Plugin.EvteTor
         #region Nested Classes (7)
 
         /// <summary>
-        /// Abstaract clas SqlCheckIndexConnHandler
+        /// Abstrakt klass SqlCheckIndexHandler
         /// </summary>
         private abstract class SqlCheckIndexHandler
         {
@@ -247,7 +247,7 @@ namespace Plugin.EvteTor
 
 
 
-        private class SqlCheckIndex2008Handler : SqlCheckIndexHandler
+        private class SqlCheckIndexHandler2005 : SqlCheckIndexHandler
         {
             #region Fields 
 
@@ -255,13 +255,13 @@ namespace Plugin.EvteTor
 
             #endregion Fields 
 
-            public SqlCheckIndex2008Handler(DbCoreConnection dbCoreConn)
+            public SqlCheckIndexHandler2005(DbCoreConnection dbCoreConn)
                 : base(dbCoreConn)
             {
             }
 
             /// <summary>
-            /// Kollar sql2008 index statisk och sparar aktuell informationen i indexinfo.
+            /// Kollar sql2005 (och senare) index statisk och sparar aktuell informationen i indexinfo.
             /// </summary>
             /// <param name="indexInfo"></param>
             /// <returns></returns>
@@ -381,10 +381,10 @@ namespace Plugin.EvteTor
                     {
                         decimal logicalFrag = Convert.ToDecimal(row["LogicalFrag"]);
                         decimal scanDensity = Convert.ToDecimal(row["ScanDensity"]);
-                        string indexIndex = row["IndexName"].ToString().Trim();
+                        string indexName = row["IndexName"].ToString().Trim();
                         indexInfo.FragmentationLevel = logicalFrag;
-                        indexInfo.IndexName = indexIndex;
-                        if (logicalFrag > Convert.ToDecimal(FragmentationLimit) || scanDensity < ScanDensityLimit)
+                        indexInfo.IndexName = indexName;
+                        if (logicalFrag > FragmentationLimit || scanDensity < ScanDensityLimit)
                         {
                             indexInfo.NeedsRebuild = true;
                             return true;
