@@ -24,10 +24,10 @@ namespace Plugin.EvteTor
         {
         }
 
-        /// <param name="EvteTor"></param>
-        public Customer(EvteTor EvteTor)
+        /// <param name="evteTor"></param>
+        public Customer(EvteTor evteTor)
         {
-            this.evteTor = EvteTor;
+            this.evteTor = evteTor;
         }
 
         #endregion Constructors 

@@ -13,9 +13,9 @@ namespace Plugin.EvteTor
     {
         private List<ReportAction> actions;
         private EvteTor evteTor;
-        public RTFReportGenerator(EvteTor EvteTor)
+        public RTFReportGenerator(EvteTor evteTor)
         {
-            this.evteTor = EvteTor;
+            this.evteTor = evteTor;
             this.actions = new List<ReportAction>();
         }
 
@@ -243,7 +243,7 @@ namespace Plugin.EvteTor
 
             foreach (ActionCategory category in Enum.GetValues(typeof(ActionCategory)))
             {
-                if (CatogeryHavingActions(category))
+                if (CategoryHasActions(category))
                 {
                     WriteTitle(builder, Enum.GetName(typeof(ActionCategory), category));
                     ApplyBullets(builder);
@@ -302,7 +302,7 @@ namespace Plugin.EvteTor
         }
 
 
-        private bool CatogeryHavingActions(ActionCategory category)
+        private bool CategoryHasActions(ActionCategory category)
         {
             foreach (ReportAction action in this.actions)
             {

@@ -41,10 +41,10 @@ namespace Plugin.EvteTor
 
         #endregion Properties 
 
-        public SqlCheckIndex(EvteTor EvteTor)
+        public SqlCheckIndex(EvteTor evteTor)
         {
 
-            this.evteTor = EvteTor;
+            this.evteTor = evteTor;
         }
 
         /// <summary>

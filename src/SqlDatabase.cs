@@ -35,10 +35,10 @@ namespace Plugin.EvteTor
         /// <summary>
         /// Konstruktor.
         /// </summary>
-        /// <param name="EvteTor">Huvudobjektet för aktuell alias.</param>
-        public SqlDatabase(EvteTor EvteTor)
+        /// <param name="evteTor">Huvudobjektet för aktuell alias.</param>
+        public SqlDatabase(EvteTor evteTor)
         {
-            _EvteTor = EvteTor;
+            _EvteTor = evteTor;
         }
         #endregion
 
